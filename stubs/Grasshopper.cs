@@ -128,7 +128,6 @@ namespace Grasshopper.Kernel
         {
             Name = name;
             NickName = nickname;
-            Description = description;
             Category = category;
             SubCategory = subCategory;
         }
@@ -138,9 +137,6 @@ namespace Grasshopper.Kernel
 
         /// <inheritdoc/>
         public string NickName { get; }
-
-        /// <summary>What the object does.</summary>
-        public string Description { get; }
 
         /// <summary>Tab.</summary>
         public string Category { get; }
@@ -186,15 +182,11 @@ namespace Grasshopper.Kernel
     {
         private readonly Type gooType;
 
-        internal GH_Param(string name, string nickname, string description, GH_ParamAccess access, Type gooType)
+        internal GH_Param(string name, string nickname, string description, Type gooType)
             : base(name, nickname, description, "Params", "Input")
         {
-            Access = access;
             this.gooType = gooType;
         }
-
-        /// <summary>How the data is handed to the component.</summary>
-        public GH_ParamAccess Access { get; }
 
         /// <summary>Whether the component may solve without data here.</summary>
         public bool Optional { get; set; }
@@ -424,7 +416,7 @@ namespace Grasshopper.Kernel
 
             internal int Add(Type gooType, string name, string nickname, string description, GH_ParamAccess access, object defaultValue)
             {
-                parameters.Add(new GH_Param(name, nickname, description, access, gooType) { Owner = owner, DefaultValue = defaultValue });
+                parameters.Add(new GH_Param(name, nickname, description, gooType) { Owner = owner, DefaultValue = defaultValue });
                 return parameters.Count - 1;
             }
         }
@@ -706,14 +698,10 @@ namespace Grasshopper.Kernel
         /// <summary>Creates the arguments.</summary>
         public GH_PreviewWireArgs(RhinoViewport viewport, DisplayPipeline pipeline, Color color, int thickness)
         {
-            Viewport = viewport;
             Pipeline = pipeline;
             Color = color;
             Thickness = thickness;
         }
-
-        /// <summary>Viewport.</summary>
-        public RhinoViewport Viewport { get; }
 
         /// <summary>Pipeline that is drawn into.</summary>
         public DisplayPipeline Pipeline { get; }
@@ -733,23 +721,15 @@ namespace Grasshopper.Kernel
         /// <summary>Creates the arguments.</summary>
         public GH_PreviewMeshArgs(RhinoViewport viewport, DisplayPipeline pipeline, DisplayMaterial material, MeshingParameters meshingParameters)
         {
-            Viewport = viewport;
             Pipeline = pipeline;
             Material = material;
-            MeshingParameters = meshingParameters;
         }
-
-        /// <summary>Viewport.</summary>
-        public RhinoViewport Viewport { get; }
 
         /// <summary>Pipeline that is drawn into.</summary>
         public DisplayPipeline Pipeline { get; }
 
         /// <summary>Material.</summary>
         public DisplayMaterial Material { get; }
-
-        /// <summary>Meshing settings.</summary>
-        public MeshingParameters MeshingParameters { get; }
     }
 
     /// <summary>
@@ -1041,7 +1021,7 @@ namespace Grasshopper.Kernel.Special
     public class GH_ValueList : GH_Param
     {
         /// <summary>Creates an empty list.</summary>
-        public GH_ValueList() : base("Value List", "List", "Provides a list of preset values to choose from", GH_ParamAccess.item, typeof(GH_String))
+        public GH_ValueList() : base("Value List", "List", "Provides a list of preset values to choose from", typeof(GH_String))
         {
         }
 

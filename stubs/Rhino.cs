@@ -449,8 +449,8 @@ namespace Rhino.Display
     /// </summary>
     public class DisplayPipeline
     {
-        /// <summary>Each box drawn, with the colour it shows: the wire colour, or for a shaded
-        /// box its material's emission over the diffuse colour.</summary>
+        /// <summary>Each box drawn, with the colour it shows: the wire colour or, for a shaded
+        /// box, its material's emission colour.</summary>
         public List<KeyValuePair<Box, Color>> DrawnBoxes { get; } = new List<KeyValuePair<Box, Color>>();
 
         /// <summary>Draws the edges of a box.</summary>

@@ -190,11 +190,11 @@ namespace VoxelPrint
 
 
                             //for when the voxels array contains the mid-point sorting order of the intersection, but not the z-point
-                            if (z1 == 0 && numVoxels_inZ > 1)
+                            if (z1 != 1 && numVoxels_inZ > 1)
                             {
-                                // Indexes back numVoxels_inZ - 1 slices; this needs at least that
-                                // many earlier contours, which the group arithmetic provides.
-                                inputcurves[i - (numVoxels_inZ - 1)].ClosestPoint(PtOnCrv, out t);
+                                // Every later slice of a group takes its key from the group's first
+                                // contour, so the whole group sorts along one curve.
+                                inputcurves[i - i % numVoxels_inZ].ClosestPoint(PtOnCrv, out t);
                             }
                             pointOrder.Add(t);
                         }

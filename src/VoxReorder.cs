@@ -73,6 +73,11 @@ namespace VoxelPrint
                        if (j == 0)
                        {
                             switchCount += 1;
+                            // No later voxel is left to bring forward, so this one stays where it is.
+                            if (i + switchCount >= pts.Count)
+                            {
+                                break;
+                            }
                             countVar = switchCount;
                             if (switchCount > 1)
                             {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Data;
+using System.Globalization;
 using System.Net.NetworkInformation;
 using System.Security.Cryptography;
 using System.Text;
@@ -259,7 +260,7 @@ namespace VoxelPrint
             {
                 numberOfStepNodes.Add("*Nset, nset=Part-" + (i+1).ToString());
                 int j;
-                for (j = jmax; j < voxinpart && k<voxel.Count-1; j++,k++)
+                for (j = jmax; j < voxinpart - 1 && k<voxel.Count-2; j++,k++)
                 {
                     string line = voxel[j + 1 + i * voxinpart] + ",";
                     int index = line.IndexOf(',');
@@ -344,17 +345,17 @@ namespace VoxelPrint
 
             for (int i = 0; i < numsteps + 1; i++)
             {
-                string t2 = Convert.ToString(i * timestep);
-                string line = Convert.ToString(dt.Compute(density.Replace("t", t2), null));
+                string t2 = Convert.ToString(i * timestep, CultureInfo.InvariantCulture);
+                string line = Convert.ToString(dt.Compute(density.Replace("t", t2), null), CultureInfo.InvariantCulture);
                 dens.Add(line + ",    " + (i).ToString() + ".");
             }
             //Ym and poisson ratio
             List<string> elast = new List<string>();
             for (int i = 0; i < numsteps + 1; i++)
             {
-                string t2 = Convert.ToString(i * timestep);
-                string ln1 = Convert.ToString(dt.Compute(youngs.Replace("t", t2), null));
-                string ln2 = Convert.ToString(dt.Compute(poisson.Replace("t", t2), null));
+                string t2 = Convert.ToString(i * timestep, CultureInfo.InvariantCulture);
+                string ln1 = Convert.ToString(dt.Compute(youngs.Replace("t", t2), null), CultureInfo.InvariantCulture);
+                string ln2 = Convert.ToString(dt.Compute(poisson.Replace("t", t2), null), CultureInfo.InvariantCulture);
                 elast.Add(ln1 + ", " + ln2 + ",   " + (i).ToString() + ".");
             }
 
@@ -362,9 +363,9 @@ namespace VoxelPrint
             List<string> mohr = new List<string>();
             for (int i = 0; i < numsteps + 1; i++)
             {
-                string t2 = Convert.ToString(i * timestep);
-                string ln1 = Convert.ToString(dt.Compute(friction.Replace("t", t2), null));
-                string ln2 = Convert.ToString(dt.Compute(dilatation.Replace("t", t2), null));
+                string t2 = Convert.ToString(i * timestep, CultureInfo.InvariantCulture);
+                string ln1 = Convert.ToString(dt.Compute(friction.Replace("t", t2), null), CultureInfo.InvariantCulture);
+                string ln2 = Convert.ToString(dt.Compute(dilatation.Replace("t", t2), null), CultureInfo.InvariantCulture);
                 mohr.Add(ln1 + ", " + ln2 + ",   " + (i).ToString() + ".");
             }
 
@@ -372,8 +373,8 @@ namespace VoxelPrint
             List<string> plast = new List<string>();
             for (int i = 0; i < numsteps + 1; i++)
             {
-                string t2 = Convert.ToString(i * timestep);
-                string ln = Convert.ToString(dt.Compute(cohesion.Replace("t", t2), null));
+                string t2 = Convert.ToString(i * timestep, CultureInfo.InvariantCulture);
+                string ln = Convert.ToString(dt.Compute(cohesion.Replace("t", t2), null), CultureInfo.InvariantCulture);
                 plast.Add(ln + ",   0.,   " + (i).ToString() + ".");
             }
 

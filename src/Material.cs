@@ -77,7 +77,7 @@ namespace VoxelPrint
             string poisson = "";
             string cohesion = "";
             string frictionAngle = "";
-            string viewAngle = "";
+            string dilationAngle = "";
 
             // Then check which is the predefined material, if not choose the Weber 145/2 by default
 
@@ -93,7 +93,7 @@ namespace VoxelPrint
                 poisson = "0.24";
                 cohesion = "0.0000508 * t + 0.00305";
                 frictionAngle = "20";
-                viewAngle = "13";
+                dilationAngle = "13";
             }
 
             if (predefinedmaterial == "Weber 145/2")
@@ -103,7 +103,7 @@ namespace VoxelPrint
                 poisson = "0.24";
                 cohesion = "0.0000508 * t + 0.00305";
                 frictionAngle = "20";
-                viewAngle = "13";
+                dilationAngle = "13";
             }
 
             if (predefinedmaterial == "Weber 160")
@@ -113,7 +113,7 @@ namespace VoxelPrint
                 poisson = "0.24";
                 cohesion = "0.0000508 * t + 0.00305";
                 frictionAngle = "20";
-                viewAngle = "13";
+                dilationAngle = "13";
             }
 
             if (predefinedmaterial == "Vertico")
@@ -123,7 +123,7 @@ namespace VoxelPrint
                 poisson = "0.22";
                 cohesion = "0.00003 * t + 0.004";
                 frictionAngle = "20";
-                viewAngle = "13";
+                dilationAngle = "13";
             }
 
             if (predefinedmaterial == "Heidelberg")
@@ -133,7 +133,7 @@ namespace VoxelPrint
                 poisson = "0.22";
                 cohesion = "0.00003 * t + 0.004";
                 frictionAngle = "20";
-                viewAngle = "13";
+                dilationAngle = "13";
             }
 
             if (predefinedmaterial == "Sika")
@@ -143,7 +143,7 @@ namespace VoxelPrint
                 poisson = "0.22";
                 cohesion = "0.00003 * t + 0.004";
                 frictionAngle = "20";
-                viewAngle = "13";
+                dilationAngle = "13";
             }
 
             if (predefinedmaterial == "Ghent 2020-0.1")
@@ -153,7 +153,7 @@ namespace VoxelPrint
                 poisson = "0.22";
                 cohesion = "0.00003 * t + 0.004";
                 frictionAngle = "20";
-                viewAngle = "13";
+                dilationAngle = "13";
             }
 
             // If inputs are changed, these will be used as the inputs, instead of the preloaded properties
@@ -163,7 +163,7 @@ namespace VoxelPrint
             DA.GetData(3, ref poisson);
             DA.GetData(4, ref cohesion);
             DA.GetData(5, ref frictionAngle);
-            DA.GetData(6, ref viewAngle);
+            DA.GetData(6, ref dilationAngle);
 
             // store them in a list
             List<string> materialSettings = new List<string>
@@ -173,7 +173,7 @@ namespace VoxelPrint
                 "Poisson's ratio: " + poisson + " [-]",
                 "Cohesion: " + cohesion + " [N/mm²]",
                 "Friction angle: "+ frictionAngle + " [°]",
-                "Dilation angle: "+ viewAngle + " [°]",
+                "Dilation angle: "+ dilationAngle + " [°]",
             };
 
             // send them to the graph

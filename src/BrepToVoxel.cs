@@ -218,7 +218,7 @@ namespace VoxelPrint
 
             Int32 count = 0;
 
-            double averageLength = 0;
+            double pathLength = 0;
 
             // Contours are gathered in groups of numVoxels_inZ; each full group is sorted and
             // written to its own branch, numbered by count.
@@ -230,9 +230,9 @@ namespace VoxelPrint
                 if (z1 == 0)
                 {
                     lengths.Add(lengthofCurves[i]);
-                    // Added only once per group, from the last slice's length, so the reported
-                    // path length counts one contour per printed layer.
-                    averageLength = averageLength + lengths.Average();
+                    // Added only once per group, as the mean length of the group's slices, so the
+                    // reported path length counts one contour per printed layer.
+                    pathLength = pathLength + lengths.Average();
                     lengths.Clear();
 
                     tempList.AddRange(list[i]);
@@ -266,7 +266,7 @@ namespace VoxelPrint
                 "Voxel size: " + voxelSize.ToString() + " [mm]",
                 "Bead width: " + layerWidth.ToString() + " [number of elements]",
                 "Layer height: " + layerHeight.ToString() + " [number of elements]",
-                "Length of printing path: " + (Math.Round(averageLength/1000,2)).ToString() + " [m]"
+                "Length of printing path: " + (Math.Round(pathLength/1000,2)).ToString() + " [m]"
             };
 
 

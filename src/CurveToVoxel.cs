@@ -225,16 +225,16 @@ namespace VoxelPrint
             List<double> lengths = new List<double>();
             List<Point3d> tempList = new List<Point3d>();
             List<double> tempSortOrder = new List<double>();
-            double averageLength = 0;
+            double pathLength = 0;
 
             // Each curve's points are sorted by curve parameter on their own and appended in input
             // order, so the output follows curve order first.
             for (int i = 0; i < inputcurves.Length; i++)
             {
                 lengths.Add(lengthofCurves[i]);
-                // Averaging a one-element list returns that length, so averageLength is the sum of
+                // Averaging a one-element list returns that length, so pathLength is the sum of
                 // all curve lengths.
-                averageLength = averageLength + lengths.Average();
+                pathLength = pathLength + lengths.Average();
                 lengths.Clear();
 
                 tempList.AddRange(list[i]);
@@ -255,7 +255,7 @@ namespace VoxelPrint
                 "Voxel size: " + voxelSize.ToString() + " [mm]",
                 "Bead width: " + layerWidth.ToString() + " [number of elements]",
                 "Layer height: " + layerHeight.ToString() + " [number of elements]",
-                "Length of printing path: " + (Math.Round(averageLength / 1000, 2)).ToString() + " [m]"
+                "Length of printing path: " + (Math.Round(pathLength / 1000, 2)).ToString() + " [m]"
             };
 
             Point3d[] uniqueVoxels = null;

@@ -51,9 +51,9 @@ namespace VoxelPrint
             
 
             //Box parameters
-            int VoxSize_start = settings[0].IndexOf(":");
-            int VoxSize_end = settings[0].IndexOf("[");
-            int voxelSize = Convert.ToInt32(settings[0].Substring(VoxSize_start + 2, VoxSize_end - VoxSize_start - 2));
+            int colonIndex = settings[0].IndexOf(":");
+            int bracketIndex = settings[0].IndexOf("[");
+            int voxelSize = Convert.ToInt32(settings[0].Substring(colonIndex + 2, bracketIndex - colonIndex - 2));
 
             //create boxes
             List<Box> pBoxes = new List<Box>();

@@ -55,54 +55,54 @@ namespace VoxelPrint
             if (!DA.GetData(4, ref writeOn)) return;
 
             //Box parameters
-            int VoxSize_start = settings[0].IndexOf(":");
-            int VoxSize_end = settings[0].IndexOf("[");
-            int voxelSize = Convert.ToInt32(settings[0].Substring(VoxSize_start + 2, VoxSize_end - VoxSize_start - 2));
+            int colonIndex = settings[0].IndexOf(":");
+            int bracketIndex = settings[0].IndexOf("[");
+            int voxelSize = Convert.ToInt32(settings[0].Substring(colonIndex + 2, bracketIndex - colonIndex - 2));
 
             //Layer parameters
-            VoxSize_start = settings[1].IndexOf(":");
-            VoxSize_end = settings[1].IndexOf("[");
-            int layerWidth = Convert.ToInt32(settings[1].Substring(VoxSize_start + 2, VoxSize_end - VoxSize_start - 2));
+            colonIndex = settings[1].IndexOf(":");
+            bracketIndex = settings[1].IndexOf("[");
+            int layerWidth = Convert.ToInt32(settings[1].Substring(colonIndex + 2, bracketIndex - colonIndex - 2));
 
-            VoxSize_start = settings[2].IndexOf(":");
-            VoxSize_end = settings[2].IndexOf("[");
-            int layerHeight = Convert.ToInt32(settings[2].Substring(VoxSize_start + 2, VoxSize_end - VoxSize_start - 2));
+            colonIndex = settings[2].IndexOf(":");
+            bracketIndex = settings[2].IndexOf("[");
+            int layerHeight = Convert.ToInt32(settings[2].Substring(colonIndex + 2, bracketIndex - colonIndex - 2));
 
 
             //stopTime
-            VoxSize_start = settings[3].IndexOf(":");
-            VoxSize_end = settings[3].IndexOf("[");
-            double totalLength = Convert.ToDouble(settings[3].Substring(VoxSize_start + 2, VoxSize_end - VoxSize_start - 2))*1000;
+            colonIndex = settings[3].IndexOf(":");
+            bracketIndex = settings[3].IndexOf("[");
+            double totalLength = Convert.ToDouble(settings[3].Substring(colonIndex + 2, bracketIndex - colonIndex - 2))*1000;
 
             //Material formulas
-            VoxSize_start = settings[4].IndexOf(":");
-            VoxSize_end = settings[4].IndexOf("[");
-            string density = settings[4].Substring(VoxSize_start + 2, VoxSize_end - VoxSize_start - 2);
+            colonIndex = settings[4].IndexOf(":");
+            bracketIndex = settings[4].IndexOf("[");
+            string density = settings[4].Substring(colonIndex + 2, bracketIndex - colonIndex - 2);
 
-            VoxSize_start = settings[5].IndexOf(":");
-            VoxSize_end = settings[5].IndexOf("[");
-            string youngs = settings[5].Substring(VoxSize_start + 2, VoxSize_end - VoxSize_start - 2);
+            colonIndex = settings[5].IndexOf(":");
+            bracketIndex = settings[5].IndexOf("[");
+            string youngs = settings[5].Substring(colonIndex + 2, bracketIndex - colonIndex - 2);
 
-            VoxSize_start = settings[6].IndexOf(":");
-            VoxSize_end = settings[6].IndexOf("[");
-            string poisson = settings[6].Substring(VoxSize_start + 2, VoxSize_end - VoxSize_start - 2);
+            colonIndex = settings[6].IndexOf(":");
+            bracketIndex = settings[6].IndexOf("[");
+            string poisson = settings[6].Substring(colonIndex + 2, bracketIndex - colonIndex - 2);
 
-            VoxSize_start = settings[7].IndexOf(":");
-            VoxSize_end = settings[7].IndexOf("[");
-            string cohesion = settings[7].Substring(VoxSize_start + 2, VoxSize_end - VoxSize_start - 2);
+            colonIndex = settings[7].IndexOf(":");
+            bracketIndex = settings[7].IndexOf("[");
+            string cohesion = settings[7].Substring(colonIndex + 2, bracketIndex - colonIndex - 2);
 
-            VoxSize_start = settings[8].IndexOf(":");
-            VoxSize_end = settings[8].IndexOf("[");
-            string friction = settings[8].Substring(VoxSize_start + 2, VoxSize_end - VoxSize_start - 2);
+            colonIndex = settings[8].IndexOf(":");
+            bracketIndex = settings[8].IndexOf("[");
+            string friction = settings[8].Substring(colonIndex + 2, bracketIndex - colonIndex - 2);
 
-            VoxSize_start = settings[9].IndexOf(":");
-            VoxSize_end = settings[9].IndexOf("[");
-            string dilatation = settings[9].Substring(VoxSize_start + 2, VoxSize_end - VoxSize_start - 2);
+            colonIndex = settings[9].IndexOf(":");
+            bracketIndex = settings[9].IndexOf("[");
+            string dilatation = settings[9].Substring(colonIndex + 2, bracketIndex - colonIndex - 2);
 
             //printspeed
-            VoxSize_start = settings[10].IndexOf(":");
-            VoxSize_end = settings[10].IndexOf("[");
-            int printspeed = Convert.ToInt32(settings[10].Substring(VoxSize_start + 2, VoxSize_end - VoxSize_start - 2));
+            colonIndex = settings[10].IndexOf(":");
+            bracketIndex = settings[10].IndexOf("[");
+            int printspeed = Convert.ToInt32(settings[10].Substring(colonIndex + 2, bracketIndex - colonIndex - 2));
 
           
 

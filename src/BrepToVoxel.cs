@@ -63,8 +63,6 @@ namespace VoxelPrint
         {
             Brep brep = null;
 
-            List<Curve> tempinputcurves = new List<Curve>();
-
             int voxelSize = new int();
             int layerWidth = new int();
 
@@ -88,11 +86,10 @@ namespace VoxelPrint
             }
 
             int numVoxels_inZ = layerHeight / voxelSize;
-            Curve[] inputcurves = null;
 
             // Contours are cut every voxelSize along Z between -4000 and 4000, so any geometry
             // outside that range is left out.
-            inputcurves = Brep.CreateContourCurves(brep, new Point3d(0, 0, -4000), new Point3d(0, 0, 4000), voxelSize);
+            Curve[] inputcurves = Brep.CreateContourCurves(brep, new Point3d(0, 0, -4000), new Point3d(0, 0, 4000), voxelSize);
 
             var list = new System.Collections.Concurrent.ConcurrentDictionary<int, List<GH_Point>>();
             var sortOrder = new System.Collections.Concurrent.ConcurrentDictionary<int, List<double>>();
@@ -211,7 +208,6 @@ namespace VoxelPrint
 
             GH_Structure<GH_Point> allPts = new GH_Structure<GH_Point>();
             GH_Path path = new GH_Path();
-            GH_Path path2 = new GH_Path();
             List<double> lengths = new List<double>();
             List<GH_Point> tempList = new List<GH_Point>();
             List<double> tempSortOrder = new List<double>();
@@ -226,7 +222,6 @@ namespace VoxelPrint
             {
                 var z1 = (i + 1) % numVoxels_inZ;
                 path = new GH_Path(count);
-                path2 = new GH_Path(i);
                 if (z1 == 0)
                 {
                     lengths.Add(lengthofCurves[i]);

@@ -63,8 +63,6 @@ namespace VoxelPrint
         /// <param name="DA">The DA object is used to retrieve from inputs and store in outputs.</param>       
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            List<GH_Curve> tempinputcurves = new List<GH_Curve>();
-
             int voxelSize = new int();
             int layerWidth = new int();
 
@@ -92,11 +90,7 @@ namespace VoxelPrint
             // checked to be a multiple of voxelSize. Example: layerHeight 10, voxelSize 5 gives 2.
             int numVoxels_inZ = layerHeight / voxelSize;
 
-            tempinputcurves = curveTree.FlattenData();
-
-            GH_Curve[] inputcurves = null;
-
-            inputcurves = tempinputcurves.ToArray();
+            GH_Curve[] inputcurves = curveTree.FlattenData().ToArray();
 
             // One slot per curve index so each parallel iteration writes only its own keys and the
             // per-curve results can later be read back in input order.
@@ -192,19 +186,18 @@ namespace VoxelPrint
                         // Samples are taken at the curve's bounding box centre height, so a curve
                         // is treated as lying in one horizontal plane.
                         PtOnCrv = new Point3d(j, k, inputcurves[i].Value.GetBoundingBox(true).Center.Z);
-                        Point3d duplicate = new Point3d(PtOnCrv);
                         // Only grid points within half the bead width of the curve are kept; t is
                         // the curve parameter of the closest point and becomes the sort key.
                         if (inputcurves[i].Value.ClosestPoint(PtOnCrv, out t, layerWidth / 2.0))
                         {
-                            pointList.Add(duplicate);
+                            pointList.Add(PtOnCrv);
                             pointOrder.Add(t);
 
 
                                 // z-column
                                 for (int z = 1; z < numVoxels_inZ; z++)
                                 {
-                                    pointList.Add(duplicate + new Vector3d(0, 0, z * voxelSize));
+                                    pointList.Add(PtOnCrv + new Vector3d(0, 0, z * voxelSize));
                                     // A slightly larger key places each stacked voxel right after
                                     // its base point when sorted, keeping the column together in
                                     // print order.
@@ -258,10 +251,9 @@ namespace VoxelPrint
                 "Length of printing path: " + (Math.Round(pathLength / 1000, 2)).ToString() + " [m]"
             };
 
-            Point3d[] uniqueVoxels = null;
             // Points within 0.1 of each other are merged, which drops voxels shared by
             // neighbouring curves.
-            uniqueVoxels = Point3d.CullDuplicates(values, 0.1);
+            Point3d[] uniqueVoxels = Point3d.CullDuplicates(values, 0.1);
 
             DA.SetDataList(0, uniqueVoxels);
             DA.SetDataList(1, voxelSettings);

@@ -169,14 +169,14 @@ namespace VoxelPrint
 
             for (int i = 0; i < numPoints; i++)
             {
-                controids[i] = new Point3d((Vector3d)(p[i] - min1));
+                controids[i] = p[i] - min1;
 
                 //convert from coordinates to the number of voxel, so these are whole numbers 
                 xcoords[i] = Convert.ToInt32(controids[i].X/voxelSize);
                 ycoords[i] = Convert.ToInt32(controids[i].Y/voxelSize);
                 zcoords[i] = Convert.ToInt32(controids[i].Z/voxelSize);
                 
-                idVoxel[i] = Convert.ToInt32(xcoords[i]+ ((ycoords[i] * xmax) + (zcoords[i] * xmax * ymax)));
+                idVoxel[i] = xcoords[i]+ ((ycoords[i] * xmax) + (zcoords[i] * xmax * ymax));
 
                 //defining the 8 nodes that make up a voxel/brick.
                 int n1 = idVoxel[i] + ycoords[i] + zcoords[i] * (xmax + 1 + ymax);

@@ -28,11 +28,6 @@ namespace Rhino.Geometry
         {
         }
 
-        /// <summary>Creates the point that a vector points to from the origin.</summary>
-        public Point3d(Vector3d vector) : this(vector.X, vector.Y, vector.Z)
-        {
-        }
-
         /// <summary>X coordinate.</summary>
         public double X { get; set; }
 
@@ -73,12 +68,6 @@ namespace Rhino.Geometry
         public static Point3d operator -(Point3d point, Vector3d vector)
         {
             return new Point3d(point.X - vector.X, point.Y - vector.Y, point.Z - vector.Z);
-        }
-
-        /// <summary>The vector from the origin to the point.</summary>
-        public static explicit operator Vector3d(Point3d point)
-        {
-            return new Vector3d(point);
         }
 
         /// <summary>The coordinates as "x,y,z".</summary>
